@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using Microsoft.Win32;
 
@@ -474,6 +476,43 @@ string? directoryName = Path.GetDirectoryName(masterPath);
 /ambient 255 255 255
 ";
         File.WriteAllText(userScriptPath, scriptContent);
+    }
+
+    private const string PluginLoadCommand = "/load ";
+    private const string AddonLoadCommand = "/addon load ";
+
+    // Returns the plugins ("/load <name>") and addons ("/addon load <name>") that a user script loads, in script order.
+    public static (List<string> Plugins, List<string> Addons) ReadUserScriptLoads(string userScriptPath)
+    {
+        var plugins = new List<string>();
+        var addons = new List<string>();
+        foreach (string line in File.ReadAllLines(userScriptPath))
+        {
+            if (LoadedName(line, PluginLoadCommand) is string plugin)
+                plugins.Add(plugin);
+            else if (LoadedName(line, AddonLoadCommand) is string addon)
+                addons.Add(addon);
+        }
+        return (plugins, addons);
+    }
+
+    // Drops every load line and writes the given plugins, then addons, where the first of them stood
+    // (at the end when there was none). All other lines stay as they were.
+    public static void WriteUserScriptLoads(string userScriptPath, IEnumerable<string> plugins, IEnumerable<string> addons)
+    {
+        Predicate<string> isLoadLine = line => LoadedName(line, PluginLoadCommand) != null || LoadedName(line, AddonLoadCommand) != null;
+        var lines = File.ReadAllLines(userScriptPath).ToList();
+        int firstLoadLine = lines.FindIndex(isLoadLine);
+        lines.RemoveAll(isLoadLine);
+        lines.InsertRange(firstLoadLine < 0 ? lines.Count : firstLoadLine,
+            plugins.Select(p => PluginLoadCommand + p).Concat(addons.Select(a => AddonLoadCommand + a)));
+        File.WriteAllLines(userScriptPath, lines);
+    }
+
+    private static string? LoadedName(string line, string command)
+    {
+        string trimmed = line.Trim();
+        return trimmed.StartsWith(command, StringComparison.OrdinalIgnoreCase) ? trimmed.Substring(command.Length).Trim() : null;
     }
 }
 }

@@ -47,6 +47,8 @@ namespace FFXILauncher
             InitializeComponent();
             this.DataContext = this;
             ConfigHelper.EnsureUserConfigFoldersExist();
+            // The master ini is made before the accounts are loaded, since their missing inis are copied from it.
+            ConfigHelper.CreateMasterDalamudIniIfNeeded(MasterDalamudIniPath, DalamudIniPath);
             // The callback receives each account's name, username and password and writes a
             // per-user Dalamud.ini. It reads ServerIp when it runs, and at this point ServerIp
             // still holds the field default because LoadAppSettings runs afterwards.
@@ -141,7 +143,7 @@ namespace FFXILauncher
 
         private void AddAccount_Click(object sender, RoutedEventArgs e)
         {
-            var addWin = new AddAccountWindow { Owner = this };
+            var addWin = new AddAccountWindow { Owner = this, ExistingAccounts = Accounts };
             bool? result = addWin.ShowDialog();
             if (result == true)
             {
@@ -269,12 +271,8 @@ namespace FFXILauncher
         {
             try
             {
-                // BaseDirectory ends with a separator, so GetParent returns the base folder itself
-                // and Parent moves one level up. For example, "C:\Game\Launcher\" gives "C:\Game",
-                // and the file is "C:\Game\Ashita4\config\boot\Dalamud.ini".
-                var parentDir = Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory)?.Parent;
-                if (parentDir == null) return;
-                string filePath = System.IO.Path.Combine(parentDir.FullName, @"Ashita4\config\boot\Dalamud.ini");
+                // The same Dalamud.ini that RunAshitaCli launches with.
+                string filePath = DalamudIniPath;
                 if (!File.Exists(filePath))
                 {
                     MessageBox.Show($"The file {filePath} does not exist.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -620,9 +618,8 @@ namespace FFXILauncher
                 if (selectedAccount != null)
                 {
                     string username = selectedAccount.Username;
-                    // The file name is built from Username, so user "bob" gets "default_bob.txt"
-                    // in UserScripts.
-                    string userScriptPath = Path.Combine(UserScriptsFolderPath, "default_" + username + ".txt");
+                    // The account's own script, default_<AccountName>.txt, which login copies into place.
+                    string userScriptPath = Path.Combine(UserScriptsFolderPath, "default_" + selectedAccount.AccountName + ".txt");
                     string emptyContent =
                     "##########################################################################\n" +
                     "#\n" +
