@@ -28,6 +28,13 @@ public IEnumerable<Account> ExistingAccounts { get; set; } = new List<Account>()
             return;
         }
 
+        // The account name becomes part of its ini and script file names.
+        if (AccountName.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
+        {
+            MessageBox.Show("The Account Name cannot contain any of these characters: \\ / : * ? \" < > |", "Invalid Account Name", MessageBoxButton.OK, MessageBoxImage.Warning);
+            return;
+        }
+
         // Check for duplicate account names or usernames
         if (ExistingAccounts != null &&
             ExistingAccounts.Any(a => string.Equals(a.AccountName, AccountName, System.StringComparison.OrdinalIgnoreCase) ||

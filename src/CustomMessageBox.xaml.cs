@@ -11,7 +11,7 @@ Title = title;
 MessageText.Text = message;
 }
 
-    public static void Show(string message, string title, Window owner)
+    public static void Show(string message, string title, Window? owner)
     {
         CustomMessageBox msgBox = new CustomMessageBox(message, title)
         {

@@ -12,11 +12,14 @@ public partial class DownloadProgressWindow : Window
 private readonly string downloadUrl = "https://downloads.example/ConfigFiles/datfile.zip";
 private readonly string targetDirectory = ConfigHelper.GetSecondProgramPath();
 private readonly string tempZipFile;
+// Set once the window is closed; a closed window can no longer own a message box.
+private bool closed;
 
     public DownloadProgressWindow()
     {
         InitializeComponent();
         tempZipFile = Path.Combine(Path.GetTempPath(), "datfile.zip");
+        Closed += (sender, e) => closed = true;
         StartDownload();
     }
 
@@ -27,6 +30,7 @@ private readonly string tempZipFile;
             using (var client = new HttpClient())
             {
                 var response = await client.GetAsync(downloadUrl, HttpCompletionOption.ResponseHeadersRead);
+                response.EnsureSuccessStatusCode();
                 var totalBytes = response.Content.Headers.ContentLength ?? 0;
                 using (var fileStream = new FileStream(tempZipFile, FileMode.Create, FileAccess.Write, FileShare.None))
                 using (var downloadStream = await response.Content.ReadAsStreamAsync())
@@ -93,11 +97,11 @@ private readonly string tempZipFile;
             });
 
             CloseButton.IsEnabled = true;
-            CustomMessageBox.Show("Files have been successfully downloaded and extracted.", "Success", this);
+            CustomMessageBox.Show("Files have been successfully downloaded and extracted.", "Success", closed ? null : this);
         }
         catch (Exception ex)
         {
-            CustomMessageBox.Show("An error occurred: " + ex.Message, "Error", this);
+            CustomMessageBox.Show("An error occurred: " + ex.Message, "Error", closed ? null : this);
             this.Close();
         }
         finally

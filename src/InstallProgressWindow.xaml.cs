@@ -14,6 +14,8 @@ public partial class InstallProgressWindow : Window
     private readonly string url;
     private readonly string targetFolder;
     private readonly bool isFile;
+    // Set once the window is closed; a closed window can no longer own a message box.
+    private bool closed;
 
     public InstallProgressWindow(string url, string targetFolder, bool isFile)
     {
@@ -23,6 +25,7 @@ public partial class InstallProgressWindow : Window
         this.isFile = isFile;
         // Started once the window is shown, so that a message box can be owned by it.
         Loaded += (sender, e) => StartInstall();
+        Closed += (sender, e) => closed = true;
     }
 
     private async void StartInstall()
@@ -57,11 +60,11 @@ public partial class InstallProgressWindow : Window
 
             InstallProgressBar.Value = 100;
             CloseButton.IsEnabled = true;
-            CustomMessageBox.Show("The installation has completed successfully.", "Success", this);
+            CustomMessageBox.Show("The installation has completed successfully.", "Success", closed ? null : this);
         }
         catch (Exception ex)
         {
-            CustomMessageBox.Show("An error occurred: " + ex.Message, "Error", this);
+            CustomMessageBox.Show("An error occurred: " + ex.Message, "Error", closed ? null : this);
             this.Close();
         }
         finally

@@ -50,8 +50,9 @@ namespace FFXILauncher
             // The master ini is made before the accounts are loaded, since their missing inis are copied from it.
             ConfigHelper.CreateMasterDalamudIniIfNeeded(MasterDalamudIniPath, DalamudIniPath);
             // The callback receives each account's name, username and password and writes a
-            // per-user Dalamud.ini. It reads ServerIp when it runs, and at this point ServerIp
-            // still holds the field default because LoadAppSettings runs afterwards.
+            // per-user Dalamud.ini. It reads ServerIp when it runs, so the saved IP is loaded
+            // first; with no accounts yet, this selects none.
+            LoadAppSettings();
             Accounts = AccountManager.LoadAccounts("accounts.json", (accountName, username, password) =>
                 ConfigHelper.CreateUserIniFile(MasterDalamudIniPath, UserInisFolderPath, accountName, username, password, ServerIp));
             // Accounts was replaced after InitializeComponent and the property raises no
