@@ -10,33 +10,33 @@ namespace FFXILauncher
 public static class ConfigHelper
 {
 // Returns the path to Dalamud.ini located within Ashita4\config\boot
-public static string GetDalamudIniPath(string secondProgramPath)
+public static string GetDalamudIniPath(string ashitaPath)
 {
-return secondProgramPath + @"\config\boot\Dalamud.ini";
+return ashitaPath + @"\config\boot\Dalamud.ini";
 }
 
     // Returns the path to the Ashita4 addons folder
-    public static string GetAddonsFolderPath(string secondProgramPath)
+    public static string GetAddonsFolderPath(string ashitaPath)
     {
-        return secondProgramPath + @"\addons\";
+        return ashitaPath + @"\addons\";
     }
 
     // Returns the path to the Ashita4 plugins folder
-    public static string GetPluginsFolderPath(string secondProgramPath)
+    public static string GetPluginsFolderPath(string ashitaPath)
     {
-        return secondProgramPath + @"\plugins\";
+        return ashitaPath + @"\plugins\";
     }
 
     // Returns the path to the default.txt located within Ashita4\scripts
-    public static string GetDefaultTxtPath(string secondProgramPath)
+    public static string GetDefaultTxtPath(string ashitaPath)
     {
-        return secondProgramPath + @"\scripts\default.txt";
+        return ashitaPath + @"\scripts\default.txt";
     }
 
     // Returns the path to Dalamud_Master.ini located within Ashita4\config\boot
-    public static string GetMasterDalamudIniPath(string secondProgramPath)
+    public static string GetMasterDalamudIniPath(string ashitaPath)
     {
-        return secondProgramPath + @"\config\boot\Dalamud_Master.ini";
+        return ashitaPath + @"\config\boot\Dalamud_Master.ini";
     }
 
     public static string GetUserInisFolderPath()
@@ -93,7 +93,7 @@ return secondProgramPath + @"\config\boot\Dalamud.ini";
     /// <summary>
     /// Returns the absolute path to the Ashita4 root directory given the computed install root.
     /// </summary>
-    public static string GetSecondProgramPath()
+    public static string GetAshitaPath()
     {
         return Path.Combine(GetInstallRoot(), "Ashita4");
     }

@@ -10,7 +10,7 @@ namespace FFXILauncher
 public partial class DownloadProgressWindow : Window
 {
 private readonly string downloadUrl = "https://downloads.example/ConfigFiles/datfile.zip";
-private readonly string targetDirectory = ConfigHelper.GetSecondProgramPath();
+private readonly string targetDirectory = ConfigHelper.GetAshitaPath();
 private readonly string tempZipFile;
 // Set once the window is closed; a closed window can no longer own a message box.
 private bool closed;

@@ -74,7 +74,7 @@ namespace FFXILauncher
         {
             try
             {
-                string ashitaCliPath = System.IO.Path.Combine(secondProgramPath, "ashita-cli.exe");
+                string ashitaCliPath = System.IO.Path.Combine(AshitaPath, "ashita-cli.exe");
                 if (!File.Exists(ashitaCliPath))
                 {
                     MessageBox.Show("Could not find ashita-cli at: " + ashitaCliPath, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -94,7 +94,7 @@ namespace FFXILauncher
                 ProcessStartInfo psi = new ProcessStartInfo
                 {
                     FileName = ashitaCliPath,
-                    WorkingDirectory = secondProgramPath,
+                    WorkingDirectory = AshitaPath,
                     Arguments = "Dalamud.ini",
                     UseShellExecute = true,
                     Verb = "runas"
@@ -197,16 +197,16 @@ namespace FFXILauncher
         }
 
         // Helper properties for paths
-        private string directoryInfo => ConfigHelper.GetInstallRoot();
+        private string InstallRoot => ConfigHelper.GetInstallRoot();
         /// <summary>
         /// These helper paths are recomputed on every access rather than cached.
         /// </summary>
-        private string secondProgramPath => ConfigHelper.GetSecondProgramPath();
-        private string DalamudIniPath => ConfigHelper.GetDalamudIniPath(secondProgramPath);
-        private string AddonsFolderPath => ConfigHelper.GetAddonsFolderPath(secondProgramPath);
-        private string PluginsFolderPath => ConfigHelper.GetPluginsFolderPath(secondProgramPath);
-        private string DefaultTxtPath => ConfigHelper.GetDefaultTxtPath(secondProgramPath);
-        private string MasterDalamudIniPath => ConfigHelper.GetMasterDalamudIniPath(secondProgramPath);
+        private string AshitaPath => ConfigHelper.GetAshitaPath();
+        private string DalamudIniPath => ConfigHelper.GetDalamudIniPath(AshitaPath);
+        private string AddonsFolderPath => ConfigHelper.GetAddonsFolderPath(AshitaPath);
+        private string PluginsFolderPath => ConfigHelper.GetPluginsFolderPath(AshitaPath);
+        private string DefaultTxtPath => ConfigHelper.GetDefaultTxtPath(AshitaPath);
+        private string MasterDalamudIniPath => ConfigHelper.GetMasterDalamudIniPath(AshitaPath);
         private string UserInisFolderPath => ConfigHelper.GetUserInisFolderPath();
 
         private void btnLogin_Click(object sender, RoutedEventArgs e)
@@ -246,7 +246,7 @@ namespace FFXILauncher
         {
             // The server IP is passed as a command-line argument to pol.exe in the bootloader
             // folder.
-            string polPath = Path.Combine(ConfigHelper.GetSecondProgramPath(), "bootloader", "pol.exe");
+            string polPath = Path.Combine(ConfigHelper.GetAshitaPath(), "bootloader", "pol.exe");
 
             try
             {
@@ -601,7 +601,7 @@ namespace FFXILauncher
         private void btnFixFFXI_Click(object sender, RoutedEventArgs e)
         {
             // For example, a root of "C:\Game" gives "C:\Game\Launcher\FFXI-Patch.zip".
-            string zipFilePath = directoryInfo + @"\Launcher\FFXI-Patch.zip";
+            string zipFilePath = InstallRoot + @"\Launcher\FFXI-Patch.zip";
             FixFinalFantasyXI(zipFilePath);
         }
 

@@ -33,9 +33,9 @@ public partial class PluginManagementWindow : Window
                 ConfigHelper.CreateDefaultUserScript(ConfigHelper.GetUserScriptsFolderPath(), account.AccountName);
             var (plugins, addons) = ConfigHelper.ReadUserScriptLoads(userScriptPath);
 
-            string secondProgramPath = ConfigHelper.GetSecondProgramPath();
-            string pluginsFolder = ConfigHelper.GetPluginsFolderPath(secondProgramPath);
-            string addonsFolder = ConfigHelper.GetAddonsFolderPath(secondProgramPath);
+            string ashitaPath = ConfigHelper.GetAshitaPath();
+            string pluginsFolder = ConfigHelper.GetPluginsFolderPath(ashitaPath);
+            string addonsFolder = ConfigHelper.GetAddonsFolderPath(ashitaPath);
             var installedPlugins = Directory.Exists(pluginsFolder)
                 ? Directory.GetFiles(pluginsFolder, "*.dll").Select(Path.GetFileNameWithoutExtension)
                 : Enumerable.Empty<string?>();
