@@ -145,8 +145,7 @@ namespace FFXILauncher
         private void AddAccount_Click(object sender, RoutedEventArgs e)
         {
             var addWin = new AddAccountWindow { Owner = this, ExistingAccounts = Accounts };
-            bool? result = addWin.ShowDialog();
-            if (result == true)
+            if (addWin.ShowDialog() == true)
             {
                 Account newAcc = new Account
                 {
@@ -443,9 +442,8 @@ namespace FFXILauncher
             string polExePath = System.IO.Path.Combine(playOnlineInstallFolder, "pol.exe");
             if (File.Exists(polExePath))
             {
-                bool answer = MessageBox.Show("Do you want to run PlayOnline (pol.exe) to check files?",
-                    "Run PlayOnline", MessageBoxButton.YesNo) == MessageBoxResult.Yes;
-                if (answer)
+                if (MessageBox.Show("Do you want to run PlayOnline (pol.exe) to check files?",
+                    "Run PlayOnline", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     try
                     {
@@ -467,10 +465,9 @@ namespace FFXILauncher
         {
             try
             {
-                string commandLine = $"\"{polExePath}\"";
                 ProcessStartInfo psi = new ProcessStartInfo
                 {
-                    FileName = commandLine,
+                    FileName = $"\"{polExePath}\"",
                     UseShellExecute = true,
                     Verb = "runas"  // Runs as administrator to avoid permissions issues.
                 };
@@ -526,10 +523,9 @@ namespace FFXILauncher
         {
             try
             {
-                string commandLine = $"\"{padConfigExePath}\"";
                 ProcessStartInfo psi = new ProcessStartInfo
                 {
-                    FileName = commandLine,
+                    FileName = $"\"{padConfigExePath}\"",
                     UseShellExecute = true,
                     Verb = "runas"  // Run with elevated privileges if needed.
                 };
@@ -618,7 +614,6 @@ namespace FFXILauncher
                 // With no account selected, nothing is written and no message is shown.
                 if (selectedAccount != null)
                 {
-                    string username = selectedAccount.Username;
                     // The account's own script, default_<AccountName>.txt, which login copies into place.
                     string userScriptPath = Path.Combine(UserScriptsFolderPath, "default_" + selectedAccount.AccountName + ".txt");
                     string emptyContent =
@@ -639,7 +634,7 @@ namespace FFXILauncher
                     // Overwrites the whole script with a comment-only header, so every command the
                     // user added is removed. A missing folder throws and is reported below.
                     File.WriteAllText(userScriptPath, emptyContent);
-                    MessageBox.Show("Default script reset for " + username + ".", "Reset Game Settings", MessageBoxButton.OK, MessageBoxImage.Information);
+                    MessageBox.Show("Default script reset for " + selectedAccount.Username + ".", "Reset Game Settings", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
             }
             catch (Exception ex)
